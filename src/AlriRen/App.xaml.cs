@@ -1,0 +1,6 @@
+using System.Windows;
+
+namespace AlriRen
+{
+    public partial class App : Application {}
+}
