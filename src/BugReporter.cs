@@ -91,7 +91,7 @@ namespace DradeRia
             // "true", and 1 for anything else. Throws when the response holds PHP error text;
             // network errors from UploadValues propagate to the caller.
             string bugReportJson = JsonSerializer.Serialize(bugReport);
-            string url = "https://api.bugreports.example/bugreporter/reportJson";
+            string url = Environment.GetEnvironmentVariable("BUGREPORTER_URL") ?? "https://api.bugreports.example/bugreporter/reportJson";
             NameValueCollection myNameValueCollection = new NameValueCollection();
 
             // The whole JSON report travels as a single form field named "message".
