@@ -32,9 +32,9 @@ namespace DradeRia.View.Windows
             // The view model's Close event is turned into Window.Close.
             dataContext.Close += VmClose;
             DataContext = dataContext;
+            InitializeComponent();
             if (title != null)
                 Title = title;
-            InitializeComponent();
         }
 
         void VmClose(object sender, EventArgs eventArgs)
