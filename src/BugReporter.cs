@@ -229,10 +229,10 @@ namespace DradeRia
             BugReporterWindow window = new BugReporterWindow(logger, bugReport, showErrorMessage, exitAfterBugReport,
                 askHowToContinue, title);
 
-            // The window is centred on the main window only when that window exists, is loaded, is
-            // not this window, and centring is not forced. Otherwise the XAML CenterScreen setting
-            // applies.
-            if (Application.Current.MainWindow != null && !Application.Current.MainWindow.Equals(window)
+            // The window is centred on the main window only when an Application and its main window
+            // exist, that window is loaded, is not this window, and centring is not forced.
+            // Otherwise the XAML CenterScreen setting applies.
+            if (Application.Current?.MainWindow != null && !Application.Current.MainWindow.Equals(window)
                                                        && Application.Current.MainWindow.IsLoaded && !forceCenterScreen)
             {
                 window.WindowStartupLocation = WindowStartupLocation.CenterOwner;
