@@ -71,14 +71,13 @@ namespace DradeRia
         /// </summary>
         private static BugReport UpdateBugReport(BugReport oldBugReport, Exception exception)
         {
-            BugReport bugReport = new BugReport
+            return new BugReport
             {
                 ExceptionInfo = new ExceptionInfo(exception),
                 Sender = oldBugReport.Sender,
                 AppInfo = oldBugReport.AppInfo,
                 ClientOs = oldBugReport.ClientOs
             };
-            return bugReport;
         }
 
         /// <summary>
@@ -218,10 +217,8 @@ namespace DradeRia
             bool exitAfterBugReport,
             bool askHowToContinue, bool forceCenterScreen, string? title = null)
         {
-            // A throwaway element exists only to query design mode.
-            FrameworkElement element = new FrameworkElement();
-            // do nothing when in designer
-            if (DesignerProperties.GetIsInDesignMode(element))
+            // do nothing when in designer; a throwaway element exists only to query design mode.
+            if (DesignerProperties.GetIsInDesignMode(new FrameworkElement()))
             {
                 return;
             }
